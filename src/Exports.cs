@@ -40,16 +40,16 @@ namespace PelteRen
         
         public static ICryptoTransform AesEnryptTransfrom(string key, string iv)
         {
-            byte[] keyArr = new byte[16];                   //16바이트 배열 생성(128비트)
-            for (int i = 0; i < keyArr.Length; i++)         //16바이트 배열 0으로 초기화   
+            byte[] zeroIv = new byte[16];                   //16바이트 배열 생성(128비트)
+            for (int i = 0; i < zeroIv.Length; i++)         //16바이트 배열 0으로 초기화   
             {
-                keyArr[i] = 0x00;
+                zeroIv[i] = 0x00;
             }
 
             using (SymmetricAlgorithm aes = new RijndaelManaged())
             {
                 aes.Key = Encoding.UTF8.GetBytes(key);          //Encoding.UTF8.GetBytes(key)은 문자열을 바이트로 변환
-                aes.IV = iv.Length > 0 ? Encoding.UTF8.GetBytes(iv) : keyArr;   //초기화 백터, 16바이트(128비트)
+                aes.IV = iv.Length > 0 ? Encoding.UTF8.GetBytes(iv) : zeroIv;   //초기화 백터, 16바이트(128비트)
                 aes.Mode = CipherMode.CBC;      //대칭형 블록암호화 방법 (CBS, ECB, CRT, CFB, OFB)
                 aes.Padding = PaddingMode.PKCS7;//패딩 방식 (Zeros, ANSIX923 ISO10126, PKCS7)
 
@@ -59,16 +59,16 @@ namespace PelteRen
         /// 복호화
         public static ICryptoTransform AesDecryptTransfrom(string key, string iv)
         {
-            byte[] keyArr = new byte[16];                   //16바이트 배열 생성(128비트)
-            for (int i = 0; i < keyArr.Length; i++)         //16바이트 배열 0으로 초기화   
+            byte[] zeroIv = new byte[16];                   //16바이트 배열 생성(128비트)
+            for (int i = 0; i < zeroIv.Length; i++)         //16바이트 배열 0으로 초기화   
             {
-                keyArr[i] = 0x00;
+                zeroIv[i] = 0x00;
             }
 
             using (SymmetricAlgorithm aes = new RijndaelManaged())
             {
                 aes.Key = Encoding.UTF8.GetBytes(key);          //Encoding.UTF8.GetBytes(key)은 문자열을 바이트로 변환
-                aes.IV = iv.Length > 0 ? Encoding.UTF8.GetBytes(iv) : keyArr;   //초기화 백터, 16바이트(128비트)
+                aes.IV = iv.Length > 0 ? Encoding.UTF8.GetBytes(iv) : zeroIv;   //초기화 백터, 16바이트(128비트)
                 aes.Mode = CipherMode.CBC;      //대칭형 블록암호화 방법 (CBS, ECB, CRT, CFB, OFB)
                 aes.Padding = PaddingMode.PKCS7;//패딩 방식 (Zeros, ANSIX923 ISO10126, PKCS7)
 
